@@ -1,0 +1,92 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Feed : MonoBehaviour {
+
+	public GameObject text, parent;
+
+	private void LogCallback(FBResult response)
+	{
+		if (response.Error != null) {
+			return; 
+		}
+		parent.SetActive (false);
+	}
+
+	private void LogCallback3(FBResult response)
+	{
+		if (response.Error != null) {
+			return; 
+		}
+	}
+
+	private void LogCallback2(FBResult response)
+	{
+		if (response.Error != null || response.Text == "{\"cancelled\":true}") {
+			return; 
+		}
+		
+		float oV = float.Parse (GameObject.FindGameObjectWithTag ("BalanceText").GetComponentInChildren<Text>().text);
+
+		iTween.ValueTo (gameObject, iTween.Hash (
+			"from", oV,
+			"to", oV+10000, 
+			"time", 1.0f,
+			"onupdatetarget", gameObject,
+			"onupdate", "setNv",
+			"name", "animation",
+			"easetype", iTween.EaseType.easeOutQuad));
+
+		FB.API(FB.UserId+"/scores?score="+(oV+10000).ToString(), HttpMethod.POST, LogCallback3);
+		GameObject.FindGameObjectWithTag("MusicManager").GetComponentInChildren<MusicManager>().moneyBack();
+	}
+
+	private void setNv (float nV)
+	{
+		GameObject.FindGameObjectWithTag ("BalanceText").GetComponentInChildren<Text>().text = nV.ToString ("n0");
+		
+	}
+
+	public void Post () 
+	{
+		string t;
+		if (text.GetComponentInChildren<Text> ().text != string.Empty) {
+			t = text.GetComponentInChildren<Text> ().text;
+		}
+		else {
+			t = "I just won a MEGA WIN in All-In Slots!";
+		}
+		FB.Feed(
+			string.Empty,
+			"https://apps.facebook.com/all-inslots",
+			"MEGA WIN!",
+			"I just won a MEGA WIN in All-In Slots!",
+			t,
+			"https://images.example/megawin.png"
+			, string.Empty,string.Empty,
+			string.Empty, string.Empty,
+			null, LogCallback);
+	}
+
+	public void Share () 
+	{
+		FB.Feed(
+			string.Empty,
+			"https://apps.facebook.com/all-inslots",
+			"Let's play All-In Casino | Slots!",
+			"Join the best slot game on Facebook!",
+			"Join the best slot game on Facebook!",
+			"https://images.example/logoat512.jpg"
+			, string.Empty,string.Empty,
+			string.Empty, string.Empty,
+			null, LogCallback2);
+	}
+
+	public void ShowVideoAd () 
+	{
+		appnextAndroid.setNoAdsCallback();
+		appnextAndroid.setPopupClosedCallback();
+		appnextAndroid.setPopupClickedCallback();
+		appnextAndroid.showPopupInActivity("YOUR_APPNEXT_VIDEO_PLACEMENT_ID");
+	}
+}
