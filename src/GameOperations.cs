@@ -99,6 +99,7 @@ public class GameOperations : MonoBehaviour {
         {
             g.GetComponentInChildren<Text>().font = info.MainFont;
             g.GetComponentInChildren<Text>().color = info.colors[j];
+            j++;
         }
         foreach(GameObject arr in arrows)
         {
@@ -457,7 +458,7 @@ public class GameOperations : MonoBehaviour {
     }
     public void hideLines()
     {
-        for(int i=0; i<PaylineGraphics.Length - 1; i++)
+        for(int i=0; i<PaylineGraphics.Length; i++)
         {
             PaylineGraphics[i].SetActive(false);
         }

@@ -142,6 +142,7 @@ public class RiskGame : MonoBehaviour {
 	/// Close this instance.
 	/// </summary>
 	public void close() {
+        hide();
     }
 
 	/// <summary>
