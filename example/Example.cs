@@ -50,12 +50,15 @@ public class Example
             Console.WriteLine("not a command here: " + words[0]);
         if (level != Application.loadedLevelName)
             Console.WriteLine(Application.loadedLevelName + " screen; commands: " + string.Join(", ", commands.Keys) + ", wait");
-        foreach (var p in Screen())
+        Dictionary<GameObject, string> after = Screen();
+        foreach (var p in after)
         {
             bool known = before.TryGetValue(p.Key, out string old);
-            if (p.Value == null && old != null)
+            // Shown or hidden with its parent: the parent's line says it.
+            bool own = p.Key.transform.parent == null || (p.Value == null ? after : before).GetValueOrDefault(p.Key.transform.parent.gameObject) != null;
+            if (p.Value == null && old != null && own)
                 Console.WriteLine("  " + PathOf(p.Key) + " hidden");
-            else if (p.Value != null && old == null && (known || p.Value != ""))
+            else if (p.Value != null && old == null && (p.Value != "" || known && own))
                 Console.WriteLine("  " + PathOf(p.Key) + (p.Value == "" ? " shown" : ": " + p.Value));
             else if (p.Value != null && old != null && p.Value != old)
                 Console.WriteLine("  " + PathOf(p.Key) + ": " + p.Value);

@@ -52,6 +52,10 @@ public class Play
 
     public static GameObject Find(string name) => Engine.Objects.First(g => g.name == name);
 
+    // The shown row whose Name text is name, and its child called child.
+    public static GameObject Row(string name, string child) =>
+        Engine.Objects.First(g => g.activeInHierarchy && g.transform.FindChild("Name")?.GetComponent<Text>().text == name).transform.FindChild(child).gameObject;
+
     public static string Text(string name) => Find(name).GetComponent<Text>().text;
 
     public static bool Shown(string name) => Find(name).activeInHierarchy;
