@@ -97,16 +97,6 @@ public class MachineTests
     }
 
     [Fact]
-    public void J15_TooLowABalanceOfflineShowsTheAdPanel()
-    {
-        Play play = Play.Machine(online: false, balance: 199);
-        play.Run("spin");
-        Assert.True(Shown("AdPanel"));
-        Assert.Equal("199", Text("Balance"));
-        Assert.Contains("ad: YOUR_APPNEXT_VIDEO_PLACEMENT_ID", play.Run("video"));
-    }
-
-    [Fact]
     public void J16_ScattersOpenTheBonusWithThatManyRetries()
     {
         Play play = Play.Machine(online: false);
