@@ -415,13 +415,7 @@ namespace UnityEngine
 
     public struct Vector2
     {
-        public float x, y;
-
-        public Vector2(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-        }
+        public Vector2(float x, float y) { }
     }
 
     public struct Vector3
@@ -449,15 +443,7 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x, y, width, height;
-
-        public Rect(float x, float y, float width, float height)
-        {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
-        }
+        public Rect(float x, float y, float width, float height) { }
     }
 
     public struct Color

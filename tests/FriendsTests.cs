@@ -65,29 +65,30 @@ public class FriendsTests
         Assert.Contains("ad: YOUR_APPNEXT_VIDEO_PLACEMENT_ID", play.Run("video"));
     }
 
+    static void MegaWin()
+    {
+        Info.setPayLines(1);
+        Reels("", "Seven Seven Seven Seven Seven");
+        Game.CheckMachine();
+    }
+
     [Fact]
     public void J17_MegaWinOnlineOffersToShareThePost()
     {
         Play play = Play.Machine(online: true);
-        Info.setPayLines(1);
-        Reels("", "Seven Seven Seven Seven Seven");
-        Game.CheckMachine();
+        MegaWin();
         play.Run("wait 2");
         Assert.False(Shown("SharePanel"));
         Assert.Contains("graph: feed \"MEGA WIN!\" I just won a MEGA WIN in All-In Slots!", play.Run("wait 0.2", "post"));
         Assert.False(Shown("SharePanel"));
 
         play = Play.Machine(online: true, more: "\"feed\": \"error\", ");
-        Info.setPayLines(1);
-        Reels("", "Seven Seven Seven Seven Seven");
-        Game.CheckMachine();
+        MegaWin();
         Assert.Contains("graph: feed \"MEGA WIN!\" Big one", play.Run("wait 2.2", "post Big one"));
         Assert.True(Shown("SharePanel"));
 
         play = Play.Machine(online: false);
-        Info.setPayLines(1);
-        Reels("", "Seven Seven Seven Seven Seven");
-        Game.CheckMachine();
+        MegaWin();
         play.Run("wait 3");
         Assert.False(Shown("SharePanel"));
     }
