@@ -80,8 +80,8 @@ public class Example
             parts.Add("[" + s.name + "]");
         if (g.GetComponent<Toggle>() is Toggle toggle)
             parts.Add(toggle.isOn ? "ticked" : "unticked");
-        if (g.GetComponent<Button>() is Button b && !b.interactable)
-            parts.Add("disabled");
+        if (g.GetComponent<Button>() is Button b)
+            parts.Add(b.interactable ? "button" : "button, disabled");
         if (g.GetComponent<Button>() != null && g.transform.localPosition.y != 0)
             parts.Add("raised " + g.transform.localPosition.y.ToString("0.00"));
         return string.Join(" ", parts);
