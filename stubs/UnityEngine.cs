@@ -203,7 +203,7 @@ namespace UnityEngine
 
     public static class Engine
     {
-        public const float Frame = 0.02f;
+        internal const float Frame = 0.02f;
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<MonoBehaviour> pending = new List<MonoBehaviour>();
         internal static List<(float time, MonoBehaviour target, string method)> invokes = new List<(float, MonoBehaviour, string)>();
@@ -342,10 +342,10 @@ namespace UnityEngine
         public static float value => (float)random.NextDouble();
     }
 
-    // Kept in a file (PLAYERPREFS_FILE, else playerprefs.txt in the working folder), so a restart keeps it.
+    // Kept in a file, playerprefs.txt in the working folder, so a restart keeps it.
     public static class PlayerPrefs
     {
-        public static string path = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? "playerprefs.txt";
+        public static string path = "playerprefs.txt";
 
         static Dictionary<string, string> Read() => !File.Exists(path) ? new Dictionary<string, string>() :
             File.ReadAllLines(path).Where(l => l.Contains('=')).Select(l => l.Split('=', 2)).ToDictionary(p => p[0], p => p[1]);
