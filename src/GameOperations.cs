@@ -477,10 +477,10 @@ public class GameOperations : MonoBehaviour {
     {
         info.setBalance(info.balance - info.bet * info.PayLines);
     }
-    void tweenOnUpdateCallBack(int newValue){
+    void tweenOnUpdateCallBack(float newValue){
         win.GetComponentInChildren<Text>().text = newValue.ToString("n0");
     }
-    void tweenOnUpdateCallBack2(int newValue){
+    void tweenOnUpdateCallBack2(float newValue){
         balanceText.GetComponentInChildren<Text>().text = newValue.ToString("n0");
     }
 }

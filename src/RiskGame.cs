@@ -134,7 +134,7 @@ public class RiskGame : MonoBehaviour {
 	/// Change screen number
 	/// </summary>
 	/// <param name="newv">Newv.</param>
-	private void changevalue(int newv) {
+	private void changevalue(float newv) {
         score.GetComponentInChildren<Text> ().text = newv.ToString ("n0");
     }
 
@@ -178,7 +178,7 @@ public class RiskGame : MonoBehaviour {
 	/// Change the amount
 	/// </summary>
 	/// <param name="newv">Newv.</param>
-	private void changeV(int newv) {
+	private void changeV(float newv) {
         amount.GetComponentInChildren<Text> ().text = newv.ToString ("n0");
     }
 }

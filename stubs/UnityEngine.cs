@@ -292,15 +292,20 @@ namespace UnityEngine
                 }
         }
 
-        // Calls a script's method by name, as Unity's messages do, with the value in the parameter's type.
+        // Calls a script's method by name, as Unity's messages do: a value that the parameter's type
+        // does not take is an error, and the method is not called.
         internal static void Call(object target, string method, object value = null)
         {
             MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (m == null)
                 return;
             ParameterInfo[] p = m.GetParameters();
-            object[] args = p.Length == 0 ? null : new[] { value == null ? null : Convert.ChangeType(value, p[0].ParameterType) };
-            m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
+            if (p.Length > 0 && value != null && !p[0].ParameterType.IsInstanceOfType(value))
+            {
+                Console.WriteLine("error: " + method + " takes a " + p[0].ParameterType.Name + ", not a " + value.GetType().Name);
+                return;
+            }
+            m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, p.Length == 0 ? null : new[] { value }, null);
         }
     }
 
