@@ -166,7 +166,6 @@ public class RiskGame : MonoBehaviour {
 			// Each spin is slower than the last: the durations run 0.1, 0.125 and so on up to
 			// 0.325 seconds.
 			t=t+0.025f;
-			Invoke("step", t);
 		} else {
             take.GetComponentInChildren<Button>().interactable = true;
             // Retry is offered only while chances remain.
@@ -179,6 +178,7 @@ public class RiskGame : MonoBehaviour {
 	/// </summary>
 	/// <param name="newv">Newv.</param>
 	private void changeV(float newv) {
+        cur = newv;
         amount.GetComponentInChildren<Text> ().text = newv.ToString ("n0");
     }
 }

@@ -103,8 +103,9 @@ public class MachineTests
         Reels("Scatter Scatter", "", "Scatter Scatter Scatter Scatter");
         Game.CheckMachine();
         Assert.Equal("You have 5 more times to take the risk!", Text("Chance"));
+        play.Run("wait 1.5");
         Assert.False(Enabled("Take"));
-        play.Run("wait 3", "risk", "wait 3");
+        play.Run("wait 1.5", "risk", "wait 3");
         Assert.Equal("You have 4 more times to take the risk!", Text("Chance"));
         float prize = float.Parse(Text("Amount"));
         play.Run("take", "wait 1");
