@@ -327,9 +327,10 @@ public class GameOperations : MonoBehaviour {
         if(info.win > 0)
             GameObject.FindGameObjectWithTag("MusicManager").GetComponentInChildren<MusicManager>().moneyBack();
         // The balance is read before the tween starts. tweenOnCompleteCallBack2 commits balance
-        // plus win only when the tween finishes.
+        // plus win at once, so a spin or arrow that stops the count-up loses no win.
         float balance = info.balance;
-        iTween.ValueTo(gameObject, iTween.Hash("from", info.balance, "to", balance + info.win, "time", 1, "onupdatetarget", gameObject, "onupdate", "tweenOnUpdateCallBack2", "oncomplete", "tweenOnCompleteCallBack2", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+        iTween.ValueTo(gameObject, iTween.Hash("from", info.balance, "to", balance + info.win, "time", 1, "onupdatetarget", gameObject, "onupdate", "tweenOnUpdateCallBack2", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+        tweenOnCompleteCallBack2();
         // A mega win is any win above 10 times the total bet; for example, with a total bet of
         // 2000 the win must exceed 20000.
         if (info.win > 10 * (info.bet * info.PayLines))
@@ -464,7 +465,7 @@ public class GameOperations : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Commits the win to the real balance after the count-up on screen finishes.
+    /// Commits the win to the real balance as the count-up on screen starts.
     /// </summary>
     private void tweenOnCompleteCallBack2()
     {

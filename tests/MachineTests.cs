@@ -83,12 +83,14 @@ public class MachineTests
         Assert.Equal(new[] { 4 }, Game.itemsToAnimate);
         Assert.True(Shown("Kind4") && Shown("Payline2"));
 
-        Play.Machine(online: false);
+        Play play = Play.Machine(online: false);
         Info.setPayLines(1);
         Reels("", "Orange Orange Orange Plum Plum");
         Game.CheckMachine();
         Assert.Equal(100, Info.win);
         Assert.False(Shown("Mega"));
+        play.Run("spin", "wait 3");
+        Assert.Equal(100000 + 100 - 10 + Info.win, Info.balance);
         Reels("", "Seven Seven Seven Seven Wild");
         Info.setWin(0);
         Game.CheckMachine();
