@@ -26,7 +26,7 @@ public class Feed : MonoBehaviour {
 			return; 
 		}
 		
-		float oV = float.Parse (GameObject.FindGameObjectWithTag ("BalanceText").GetComponentInChildren<Text>().text);
+		double oV = double.Parse (GameObject.FindGameObjectWithTag ("BalanceText").GetComponentInChildren<Text>().text);
 
 		iTween.ValueTo (gameObject, iTween.Hash (
 			"from", oV,

@@ -53,7 +53,7 @@ public class MachineInfo : MonoBehaviour {
 	public void setBalance (float b) {
 		balance = b;
 		if (online)
-			FB.API ("me/scores?score=" + b.ToString (), HttpMethod.POST, null);
+			FB.API ("me/scores?score=" + b.ToString ("F0"), HttpMethod.POST, null);
 		else
 			PlayerPrefs.SetFloat ("OfflineScore", b);
 	}

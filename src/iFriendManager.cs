@@ -139,7 +139,7 @@ public class iFriendManager : MonoBehaviour {
 		
 		float x = id.Count * 250;
 		balance = GameObject.FindWithTag("BalanceText");
-		float tmp = float.Parse(balance.GetComponentInChildren<Text>().text);
+		double tmp = double.Parse(balance.GetComponentInChildren<Text>().text);
 		FB.API("me/scores?score="+(tmp+x).ToString(), HttpMethod.POST, null); 
 		iTween.ValueTo(gameObject,iTween.Hash("from",tmp,"to",tmp+x,"time",1.0f,"onupdatetarget",gameObject,"onupdate","tweenOnUpdateCallBack","oncomplete","tweenOnCompleteCallBack","easetype",iTween.EaseType.easeOutQuad));
 	}

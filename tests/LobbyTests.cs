@@ -63,6 +63,7 @@ public class LobbyTests
         Assert.Contains("graph: POST 1001/scores?score=110000", shown);
         Assert.Contains("sound: coins", shown);
         Assert.Equal("110,000", Text("Balance"));
+        Assert.Contains("score=1234570000", new Play(Graph("\"1001\": 1234560000")).Run("login", "share"));
 
         foreach (string answer in new[] { "error", "cancelled" })
         {
