@@ -11,7 +11,7 @@ public class FriendsTests
         string.Join(", ", Enumerable.Range(1, count).Select(i => "{\"id\": \"i" + i + "\", \"name\": \"Friend " + i + "\", \"picture\": {\"data\": {\"url\": \"https://pictures.example/" + i + ".png\"}}}"));
 
     [Fact]
-    public void J7_InvitationsListTheFirstFiftyTickedAndPayForEachTicked()
+    public void InvitationsListTheFirstFiftyTickedAndPayForEachTicked()
     {
         Play play = new Play().Then("login", "invite");
         Assert.Equal(new[] { "i2001", "i2002", "i2003" }, Invites.id);
@@ -28,7 +28,7 @@ public class FriendsTests
     }
 
     [Fact]
-    public void J8_TicksKeepTheIdsAndTheSendButton()
+    public void TicksKeepTheIdsAndTheSendButton()
     {
         Play play = new Play().Then("login", "invite", "untick Dan Park", "untick Eva Lind");
         Assert.Equal(new[] { "i2003" }, Invites.id);
@@ -44,7 +44,7 @@ public class FriendsTests
     }
 
     [Fact]
-    public void J9_SearchShowsOnlyTheRowsThatHoldTheText()
+    public void SearchShowsOnlyTheRowsThatHoldTheText()
     {
         Play play = new Play().Then("login", "invite", "search EVA");
         Assert.Equal(new[] { "Eva Lind" }, Find("List").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<iFriend>().Name));
@@ -53,7 +53,7 @@ public class FriendsTests
     }
 
     [Fact]
-    public void J15_TooLowABalanceAsksFriendsOnlineAndOffersAnAdOffline()
+    public void TooLowABalanceAsksFriendsOnlineAndOffersAnAdOffline()
     {
         Play play = Play.Machine(online: true, balance: 199).Then("spin", "untick Ben Hill");
         Assert.Equal(("199", true), (Text("Balance"), Shown("RequestPanel")));
@@ -73,7 +73,7 @@ public class FriendsTests
     }
 
     [Fact]
-    public void J17_MegaWinOnlineOffersToShareThePost()
+    public void MegaWinOnlineOffersToShareThePost()
     {
         Play play = Play.Machine(online: true);
         MegaWin();

@@ -7,7 +7,7 @@ using static Play;
 public class LobbyTests
 {
     [Fact]
-    public void J1_LoginLoadsTheLobbyUnlessThereIsNoUser()
+    public void LoginLoadsTheLobbyUnlessThereIsNoUser()
     {
         Assert.Contains("Lobby screen", new Play().Run("login"));
         Play nobody = new Play("{\"user\": null, \"friends\": [], \"invitable_friends\": [], \"scores\": {}}");
@@ -16,7 +16,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J2_OfflineGameStateTakesThePlaceOfTheOnlineOne()
+    public void OfflineGameStateTakesThePlaceOfTheOnlineOne()
     {
         new Play().Run("offline");
         Assert.Equal("Lobby", Application.loadedLevelName);
@@ -24,7 +24,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J3_OnlineLobbyShowsScoresAndTheLeaderboard()
+    public void OnlineLobbyShowsScoresAndTheLeaderboard()
     {
         string shown = new Play().Run("login");
         Assert.Contains("graph: POST me/scores?score=100000", shown);
@@ -39,7 +39,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J4_OfflineLobbyShowsTheKeptBalance()
+    public void OfflineLobbyShowsTheKeptBalance()
     {
         new Play(offlineScore: 5000).Run("offline");
         Assert.Equal("5,000", Text("Balance"));
@@ -49,7 +49,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J5_TheLobbyAdShowsAtMostOnceTwoTimesInTen()
+    public void TheLobbyAdShowsAtMostOnceTwoTimesInTen()
     {
         int[] ads = Enumerable.Range(1, 30).Select(seed => new Play(seed: seed).Run("login", "wait 2").Split("ad: ").Length - 1).ToArray();
         Assert.All(ads, n => Assert.InRange(n, 0, 1));
@@ -57,7 +57,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J6_ShareCountsUpTenThousandUnlessThePostFails()
+    public void ShareCountsUpTenThousandUnlessThePostFails()
     {
         string shown = new Play().Run("login", "share", "wait 1");
         Assert.Contains("graph: POST 1001/scores?score=110000", shown);
@@ -74,7 +74,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J10_GiftsGoToTheRowsFriendAndTheButtonRisesOnHover()
+    public void GiftsGoToTheRowsFriendAndTheButtonRisesOnHover()
     {
         Play play = new Play().Then("login", "hover Cleo Stone", "wait 0.4");
         GameObject button = Row("Cleo Stone", "GiftButton");

@@ -7,7 +7,7 @@ using static Play;
 public class MachineTests
 {
     [Fact]
-    public void J11_MachineScreenTakesMachineInfoAndBalance()
+    public void MachineScreenTakesMachineInfoAndBalance()
     {
         Play.Machine(online: false, balance: 5000).Run("paytable");
         Assert.Equal(("20", "10", "200", "5,000"), (Text("Lines"), Text("Bet"), Text("TotalBet"), Text("Balance")));
@@ -22,7 +22,7 @@ public class MachineTests
     }
 
     [Fact]
-    public void J12_PaylinesStayInBoundsShowTwoSecondsThenAllHide()
+    public void PaylinesStayInBoundsShowTwoSecondsThenAllHide()
     {
         Play play = Play.Machine(online: false);
         play.Run("lines+");
@@ -40,7 +40,7 @@ public class MachineTests
     }
 
     [Fact]
-    public void J13_BetStepsThroughBetPerLineWithinBounds()
+    public void BetStepsThroughBetPerLineWithinBounds()
     {
         Play play = Play.Machine(online: false);
         play.Run("bet-", "bet+");
@@ -52,7 +52,7 @@ public class MachineTests
     }
 
     [Fact]
-    public void J14_SpinChargesScoresAndPaysTheWin()
+    public void SpinChargesScoresAndPaysTheWin()
     {
         Play play = Play.Machine(online: false);
         string shown = play.Run("spin", "wait 1");
@@ -72,7 +72,7 @@ public class MachineTests
     }
 
     [Fact]
-    public void J14_WinsOnPaylinesInPlayCountWildsButNotWildsAlone()
+    public void WinsOnPaylinesInPlayCountWildsButNotWildsAlone()
     {
         Play.Machine(online: false);
         Info.setPayLines(2);
@@ -99,7 +99,7 @@ public class MachineTests
     }
 
     [Fact]
-    public void J16_ScattersOpenTheBonusWithThatManyRetries()
+    public void ScattersOpenTheBonusWithThatManyRetries()
     {
         Play play = Play.Machine(online: false);
         Reels("Scatter Scatter", "", "Scatter Scatter Scatter Scatter");
@@ -126,7 +126,7 @@ public class MachineTests
     }
 
     [Fact]
-    public void J16_RiskIsRefusedOnceNoRetryRemains()
+    public void RiskIsRefusedOnceNoRetryRemains()
     {
         Play play = Play.Machine(online: false);
         Reels("Scatter Scatter Scatter");
