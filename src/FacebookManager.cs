@@ -82,7 +82,7 @@ public class FacebookManager : MonoBehaviour {
 	}
 
 	private void ScoresCallback(FBResult result) {
-		Boolean winnerObject = true;
+		bool winnerObject = true;
 
 		if (result.Error != null) {
 			return;
@@ -98,9 +98,9 @@ public class FacebookManager : MonoBehaviour {
 		}
 		// Set Winner Object
 		if (winnerObject) {
-			((winner.transform.FindChild("Name")) as RectTransform).GetComponentInChildren<Text>().text = user["name"].ToString();
-			((winner.transform.FindChild("Score")) as RectTransform).GetComponentInChildren<Text>().text = Convert.ToInt32(one["score"].ToString()).ToString("n0");
-			((winner.transform.FindChild("ID")) as RectTransform).GetComponentInChildren<Text>().text = user["id"].ToString();
+			winner.transform.FindChild("Name").GetComponentInChildren<Text>().text = user["name"].ToString();
+			winner.transform.FindChild("Score").GetComponentInChildren<Text>().text = Convert.ToInt32(one["score"].ToString()).ToString("n0");
+			winner.transform.FindChild("ID").GetComponentInChildren<Text>().text = user["id"].ToString();
 			StartCoroutine(getWinnerImage(user["id"].ToString()));
 			winnerObject = false;
 			data.RemoveAt (0);
@@ -114,9 +114,9 @@ public class FacebookManager : MonoBehaviour {
 			}
 			// Set Winner Object
 			if (winnerObject) {
-				((winner.transform.FindChild("Name")) as RectTransform).GetComponentInChildren<Text>().text = user2["name"].ToString();
-				((winner.transform.FindChild("Score")) as RectTransform).GetComponentInChildren<Text>().text = Convert.ToInt32(one2["score"].ToString()).ToString("n0");
-				((winner.transform.FindChild("ID")) as RectTransform).GetComponentInChildren<Text>().text = user2["id"].ToString();
+				winner.transform.FindChild("Name").GetComponentInChildren<Text>().text = user2["name"].ToString();
+				winner.transform.FindChild("Score").GetComponentInChildren<Text>().text = Convert.ToInt32(one2["score"].ToString()).ToString("n0");
+				winner.transform.FindChild("ID").GetComponentInChildren<Text>().text = user2["id"].ToString();
 				StartCoroutine(getWinnerImage(user2["id"].ToString()));
 				winnerObject = false;
 			}
@@ -126,9 +126,9 @@ public class FacebookManager : MonoBehaviour {
 				GameObject profile = (GameObject)Instantiate (friend, new Vector3 (starting, 0, 0), Quaternion.identity);
 				profile.transform.SetParent (leaderBoard.transform);
 				profile.transform.localScale = new Vector3 (1, 1, 1);
-				((profile.transform.FindChild ("Name")) as RectTransform).GetComponentInChildren<Text> ().text = user2 ["name"].ToString ();
-				((profile.transform.FindChild ("Score")) as RectTransform).GetComponentInChildren<Text> ().text = Convert.ToInt32 (one2 ["score"].ToString ()).ToString ("n0");
-				((profile.transform.FindChild ("ID")) as RectTransform).GetComponentInChildren<Text> ().text = user2 ["id"].ToString ();
+				profile.transform.FindChild ("Name").GetComponentInChildren<Text> ().text = user2 ["name"].ToString ();
+				profile.transform.FindChild ("Score").GetComponentInChildren<Text> ().text = Convert.ToInt32 (one2 ["score"].ToString ()).ToString ("n0");
+				profile.transform.FindChild ("ID").GetComponentInChildren<Text> ().text = user2 ["id"].ToString ();
 				StartCoroutine (getFriendImage (user2 ["id"].ToString (), profile));
 				starting -= 84;
 			}
@@ -139,17 +139,15 @@ public class FacebookManager : MonoBehaviour {
 	IEnumerator getWinnerImage (string s) {
 		WWW url = new WWW("https://graph.facebook.com/" + s + "/picture?width=100&height=100");
 		yield return url;
-		Sprite sprite = new Sprite();
-		sprite = Sprite.Create(url.texture, new Rect(0, 0, 100, 100), new Vector2(0, 0), 100.0f);
-		(winner.transform.FindChild ("picture") as RectTransform).GetComponentInChildren<Image>().sprite = sprite;
+		Sprite sprite = Sprite.Create(url.texture, new Rect(0, 0, 100, 100), new Vector2(0, 0), 100.0f);
+		winner.transform.FindChild ("picture").GetComponentInChildren<Image>().sprite = sprite;
 	}
 
 	IEnumerator getFriendImage (string s, GameObject g) {
 		WWW url = new WWW("https://graph.facebook.com/" + s + "/picture?width=100&height=100");
 		yield return url;
-		Sprite sprite = new Sprite();
-		sprite = Sprite.Create(url.texture, new Rect(0, 0, 100, 100), new Vector2(0, 0), 100.0f);
-		(g.transform.FindChild ("picture") as RectTransform).GetComponentInChildren<Image>().sprite = sprite;
+		Sprite sprite = Sprite.Create(url.texture, new Rect(0, 0, 100, 100), new Vector2(0, 0), 100.0f);
+		g.transform.FindChild ("picture").GetComponentInChildren<Image>().sprite = sprite;
 	}
 
 	private void SetInit()
@@ -183,8 +181,7 @@ public class FacebookManager : MonoBehaviour {
 	{
 		WWW url = new WWW ("https://graph.facebook.com/" + FB.UserId + "/picture?width=100&height=100");
 		yield return url;
-		Sprite sprite = new Sprite ();
-		sprite = Sprite.Create (url.texture, new Rect (0, 0, 100, 100), new Vector2 (0, 0), 100.0f);
+		Sprite sprite = Sprite.Create (url.texture, new Rect (0, 0, 100, 100), new Vector2 (0, 0), 100.0f);
 		GameObject.FindGameObjectWithTag ("ProfilePicture").GetComponentInChildren<Image>().sprite = sprite;
 	}
 }

@@ -158,7 +158,7 @@ public class GameOperations : MonoBehaviour {
             {
                 iTween.Stop();
             }
-            catch (System.Exception e) { }
+            catch (System.Exception) { }
             index = 0;
             kind4.transform.localScale = originKind4;
             kind5.transform.localScale = originKind5;
@@ -378,65 +378,65 @@ public class GameOperations : MonoBehaviour {
 		else if(linesToAnimate.Count == 0){
 			return;
 		}
-		PaylineGraphics [linesToAnimate.ToArray () [index]].SetActive (true);
+		PaylineGraphics [linesToAnimate[index]].SetActive (true);
 		// The run length picks how many reels are scaled and which badge is shown. Only the first
 		// reel's tween has a callback, so the chain advances once per line.
-		if(itemsToAnimate.ToArray() [index] == 3){
-			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate.ToArray()[index], 0]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate2", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate.ToArray()[index], 1]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate.ToArray()[index], 2]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+		if(itemsToAnimate[index] == 3){
+			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate[index], 0]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate2", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate[index], 1]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate[index], 2]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
 		}
-		else if(itemsToAnimate.ToArray()[index] == 4){
+		else if(itemsToAnimate[index] == 4){
 			kind4.SetActive(true);
 			iTween.ScaleTo(kind4, iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.4f, "easetype", iTween.EaseType.easeOutQuad, "name", "animation"));
-			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate.ToArray()[index], 0]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate2", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate.ToArray()[index], 1]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate.ToArray()[index], 2]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel4[payData.line[linesToAnimate.ToArray()[index], 3]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate[index], 0]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate2", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate[index], 1]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate[index], 2]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel4[payData.line[linesToAnimate[index], 3]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
 		}
 		else{
 			kind5.SetActive(true);
 			iTween.ScaleTo(kind5, iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.4f, "easetype", iTween.EaseType.easeOutQuad, "name", "animation"));
-			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate.ToArray()[index], 0]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate2", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate.ToArray()[index], 1]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate.ToArray()[index], 2]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel4[payData.line[linesToAnimate.ToArray()[index], 3]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel5[payData.line[linesToAnimate.ToArray()[index], 4]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate[index], 0]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate2", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate[index], 1]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate[index], 2]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel4[payData.line[linesToAnimate[index], 3]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel5[payData.line[linesToAnimate[index], 4]], iTween.Hash("scale", new Vector3(1.1f, 1.1f, 1.1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
 		}
 	}
 	void animate2()
 	{
-		if(itemsToAnimate.ToArray() [index] == 3){
-			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate.ToArray()[index], 0]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate3", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate.ToArray()[index], 1]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate.ToArray()[index], 2]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+		if(itemsToAnimate[index] == 3){
+			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate[index], 0]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate3", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate[index], 1]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate[index], 2]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
 		}
-		else if(itemsToAnimate.ToArray()[index] == 4){
+		else if(itemsToAnimate[index] == 4){
 			iTween.ScaleTo(kind4, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "easetype", iTween.EaseType.easeOutQuad, "name", "animation"));
-			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate.ToArray()[index], 0]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate3", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate.ToArray()[index], 1]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate.ToArray()[index], 2]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel4[payData.line[linesToAnimate.ToArray()[index], 3]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate[index], 0]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate3", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate[index], 1]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate[index], 2]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel4[payData.line[linesToAnimate[index], 3]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
 		}
 		else{
 			iTween.ScaleTo(kind5, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "easetype", iTween.EaseType.easeOutQuad, "name", "animation"));
-			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate.ToArray()[index], 0]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate3", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate.ToArray()[index], 1]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate.ToArray()[index], 2]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel4[payData.line[linesToAnimate.ToArray()[index], 3]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-			iTween.ScaleTo(Wheel5[payData.line[linesToAnimate.ToArray()[index], 4]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel1[payData.line[linesToAnimate[index], 0]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f,"oncompletetarget", gameObject,  "oncomplete", "animate3", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel2[payData.line[linesToAnimate[index], 1]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel3[payData.line[linesToAnimate[index], 2]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel4[payData.line[linesToAnimate[index], 3]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+			iTween.ScaleTo(Wheel5[payData.line[linesToAnimate[index], 4]], iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.6f, "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
 		}
 	}
 	void animate3()
 	{
 		// A 3-long run shows no badge, so there is nothing to hide for it.
-		if(itemsToAnimate.ToArray () [index] == 4){
+		if(itemsToAnimate[index] == 4){
 			kind4.SetActive(false);
 		}
-		else if(itemsToAnimate.ToArray () [index] == 5){
+		else if(itemsToAnimate[index] == 5){
 			kind5.SetActive(false);
 		}
-		PaylineGraphics [linesToAnimate.ToArray () [index]].SetActive (false);
+		PaylineGraphics [linesToAnimate[index]].SetActive (false);
 		index ++;
 		animate ();
 	}

@@ -169,7 +169,7 @@ public class RiskGame : MonoBehaviour {
 		} else {
             take.GetComponentInChildren<Button>().interactable = true;
             // Retry is offered only while chances remain.
-            risk.GetComponentInChildren<Button>().interactable = chances>0?true:false;
+            risk.GetComponentInChildren<Button>().interactable = chances>0;
         }
 	}
 

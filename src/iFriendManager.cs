@@ -14,7 +14,7 @@ public class iFriendManager : MonoBehaviour {
 	public GameObject parent;
 	public GameObject holder;
 	public GameObject balance;
-	public List<String> id = new List<string>();
+	public List<string> id = new List<string>();
 
 	public void init(string type){
 		if (id.Count == 0) {
@@ -121,8 +121,7 @@ public class iFriendManager : MonoBehaviour {
 	IEnumerator getImage(string s, GameObject go){
 		WWW url = new WWW(s);
 		yield return url;
-		Sprite sprite = new Sprite();
-		sprite = Sprite.Create(url.texture,new Rect(0,0,50,50),new Vector2(0,0),100);
+		Sprite sprite = Sprite.Create(url.texture,new Rect(0,0,50,50),new Vector2(0,0),100);
 		go.GetComponentInChildren<Image>().sprite = sprite;		
 	}
 	
