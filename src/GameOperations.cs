@@ -199,8 +199,8 @@ public class GameOperations : MonoBehaviour {
             // The buttons stay locked until CheckMachine enables them again.
             disableButtons();
             // This tween only counts down the displayed balance. The real deduction happens in
-            // tweenOnCompleteCallBack3 when the tween ends.
-            iTween.ValueTo(gameObject, iTween.Hash("from", info.balance, "to", info.balance - info.bet * info.PayLines, "time", 1, "onupdatetarget", gameObject, "onupdate", "tweenOnUpdateCallBack2", "oncomplete", "tweenOnCompleteCallBack3", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+            // chargeSpin when the tween ends.
+            iTween.ValueTo(gameObject, iTween.Hash("from", info.balance, "to", info.balance - info.bet * info.PayLines, "time", 1, "onupdatetarget", gameObject, "onupdate", "showBalance", "oncomplete", "chargeSpin", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
             foreach (GameObject g in items)
             {
                 g.GetComponentInChildren<Item>().StartStep();
@@ -241,31 +241,31 @@ public class GameOperations : MonoBehaviour {
         {
             for (int i = 0; i < info.ItemTypes.Length; i++)
             {
-                int vIndex = 0;
+                int inARow = 0;
                 int wildInARow = 0;
                 if (Wheel1[payData.line[l, 0]].GetComponentInChildren<Item>().type == info.ItemTypes[i] || Wheel1[payData.line[l, 0]].GetComponentInChildren<Item>().type == "Wild")
                 {
-                    vIndex++;
+                    inARow++;
                     if (Wheel1[payData.line[l, 0]].GetComponentInChildren<Item>().type == "Wild")
                         wildInARow++;
                     if (Wheel2[payData.line[l, 1]].GetComponentInChildren<Item>().type == info.ItemTypes[i] || Wheel2[payData.line[l, 1]].GetComponentInChildren<Item>().type == "Wild")
                     {
-                        vIndex++;
+                        inARow++;
                         if (Wheel2[payData.line[l, 1]].GetComponentInChildren<Item>().type == "Wild")
                             wildInARow++;
                         if (Wheel3[payData.line[l, 2]].GetComponentInChildren<Item>().type == info.ItemTypes[i] || Wheel3[payData.line[l, 2]].GetComponentInChildren<Item>().type == "Wild")
                         {
-                            vIndex++;
+                            inARow++;
                             if (Wheel3[payData.line[l, 2]].GetComponentInChildren<Item>().type == "Wild")
                                 wildInARow++;
                             if (Wheel4[payData.line[l, 3]].GetComponentInChildren<Item>().type == info.ItemTypes[i] || Wheel4[payData.line[l, 3]].GetComponentInChildren<Item>().type == "Wild")
                             {
-                                vIndex++;
+                                inARow++;
                                 if (Wheel4[payData.line[l, 3]].GetComponentInChildren<Item>().type == "Wild")
                                     wildInARow++;
                                 if (Wheel5[payData.line[l, 4]].GetComponentInChildren<Item>().type == info.ItemTypes[i] || Wheel5[payData.line[l, 4]].GetComponentInChildren<Item>().type == "Wild")
                                 {
-                                    vIndex++;
+                                    inARow++;
                                     if (Wheel5[payData.line[l, 4]].GetComponentInChildren<Item>().type == "Wild")
                                         wildInARow++;
                                 }
@@ -276,28 +276,28 @@ public class GameOperations : MonoBehaviour {
                 // A run pays only if it is 3 or more long and not made only of wilds. Wild Wild
                 // Wild Cherry pays as four Cherries, but five wilds alone pay nothing. The same
                 // line can be queued once for each type it matches.
-                if (vIndex >= 3 && vIndex > wildInARow)
+                if (inARow >= 3 && inARow > wildInARow)
                 {
                     linesToAnimate.Add(l);
-                    itemsToAnimate.Add(vIndex);
+                    itemsToAnimate.Add(inARow);
                 }
                 // scores columns 0, 1 and 2 hold the pay for 3, 4 and 5 of a kind. For example, a
                 // score of 50 at a bet per line of 10 adds 500 to win. The tween counts up from
                 // the win before this line is added.
-                if (vIndex == 3 && vIndex > wildInARow)
+                if (inARow == 3 && inARow > wildInARow)
                 {
-                    iTween.ValueTo(gameObject, iTween.Hash("from", info.win, "to", info.win + payData.scores[i, vIndex - 3] * payData.BetPerLine[info.betIndex], "time", 1, "onupdatetarget", gameObject, "onupdate", "tweenOnUpdateCallBack", "oncomplete", "tweenOnCompleteCallBack", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-                    info.setWin(info.win + payData.scores[i, vIndex - 3] * payData.BetPerLine[info.betIndex]);
+                    iTween.ValueTo(gameObject, iTween.Hash("from", info.win, "to", info.win + payData.scores[i, inARow - 3] * payData.BetPerLine[info.betIndex], "time", 1, "onupdatetarget", gameObject, "onupdate", "showWin", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+                    info.setWin(info.win + payData.scores[i, inARow - 3] * payData.BetPerLine[info.betIndex]);
                 }
-                else if (vIndex == 4 && vIndex > wildInARow)
+                else if (inARow == 4 && inARow > wildInARow)
                 {
-                    iTween.ValueTo(gameObject, iTween.Hash("from", info.win, "to", info.win + payData.scores[i, vIndex - 3] * payData.BetPerLine[info.betIndex], "time", 1, "onupdatetarget", gameObject, "onupdate", "tweenOnUpdateCallBack", "oncomplete", "tweenOnCompleteCallBack", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-                    info.setWin(info.win + payData.scores[i, vIndex - 3] * payData.BetPerLine[info.betIndex]);
+                    iTween.ValueTo(gameObject, iTween.Hash("from", info.win, "to", info.win + payData.scores[i, inARow - 3] * payData.BetPerLine[info.betIndex], "time", 1, "onupdatetarget", gameObject, "onupdate", "showWin", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+                    info.setWin(info.win + payData.scores[i, inARow - 3] * payData.BetPerLine[info.betIndex]);
                 }
-                else if (vIndex == 5 && vIndex > wildInARow)
+                else if (inARow == 5 && inARow > wildInARow)
                 {
-                    iTween.ValueTo(gameObject, iTween.Hash("from", info.win, "to", info.win + payData.scores[i, vIndex - 3] * payData.BetPerLine[info.betIndex], "time", 1, "onupdatetarget", gameObject, "onupdate", "tweenOnUpdateCallBack", "oncomplete", "tweenOnCompleteCallBack", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-                    info.setWin(info.win + payData.scores[i, vIndex - 3] * payData.BetPerLine[info.betIndex]);
+                    iTween.ValueTo(gameObject, iTween.Hash("from", info.win, "to", info.win + payData.scores[i, inARow - 3] * payData.BetPerLine[info.betIndex], "time", 1, "onupdatetarget", gameObject, "onupdate", "showWin", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+                    info.setWin(info.win + payData.scores[i, inARow - 3] * payData.BetPerLine[info.betIndex]);
                 }
             }
         }
@@ -326,11 +326,10 @@ public class GameOperations : MonoBehaviour {
         info.setMachine(0);
         if(info.win > 0)
             GameObject.FindGameObjectWithTag("MusicManager").GetComponentInChildren<MusicManager>().moneyBack();
-        // The balance is read before the tween starts. tweenOnCompleteCallBack2 commits balance
-        // plus win at once, so a spin or arrow that stops the count-up loses no win.
-        float balance = info.balance;
-        iTween.ValueTo(gameObject, iTween.Hash("from", info.balance, "to", balance + info.win, "time", 1, "onupdatetarget", gameObject, "onupdate", "tweenOnUpdateCallBack2", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
-        tweenOnCompleteCallBack2();
+        // The count-up only shows the win on the balance; commitWin adds it at once, so a spin or
+        // arrow that stops the count-up loses no win.
+        iTween.ValueTo(gameObject, iTween.Hash("from", info.balance, "to", info.balance + info.win, "time", 1, "onupdatetarget", gameObject, "onupdate", "showBalance", "name", "animation", "easetype", iTween.EaseType.easeOutQuad));
+        commitWin();
         // A mega win is any win above 10 times the total bet; for example, with a total bet of
         // 2000 the win must exceed 20000.
         if (info.win > 10 * (info.bet * info.PayLines))
@@ -467,21 +466,21 @@ public class GameOperations : MonoBehaviour {
     /// <summary>
     /// Commits the win to the real balance as the count-up on screen starts.
     /// </summary>
-    private void tweenOnCompleteCallBack2()
+    private void commitWin()
     {
         info.setBalance(info.balance + info.win);
     }
     /// <summary>
     /// Charges the spin cost to the real balance after the count-down on screen finishes.
     /// </summary>
-    private void tweenOnCompleteCallBack3()
+    private void chargeSpin()
     {
         info.setBalance(info.balance - info.bet * info.PayLines);
     }
-    void tweenOnUpdateCallBack(float newValue){
+    void showWin(float newValue){
         win.GetComponentInChildren<Text>().text = newValue.ToString("n0");
     }
-    void tweenOnUpdateCallBack2(float newValue){
+    void showBalance(float newValue){
         balanceText.GetComponentInChildren<Text>().text = newValue.ToString("n0");
     }
 }
