@@ -50,9 +50,9 @@ public class RiskGame : MonoBehaviour {
     private float cur;
 
     /// <summary>
-    /// Times player plays the risk game
+    /// Spins made in this round
     /// </summary>
-    private Int32 i;
+    private Int32 spins;
 
     /// <summary>
     /// Number of times current game left
@@ -60,9 +60,9 @@ public class RiskGame : MonoBehaviour {
     private Int32 chances;
 
     /// <summary>
-    /// The speed.
+    /// Seconds the next spin takes.
     /// </summary>
-    private float t = 0.1f;
+    private float spinTime = 0.1f;
 
 	/// <summary>
 	/// Random money group
@@ -82,8 +82,8 @@ public class RiskGame : MonoBehaviour {
         // Both buttons stay locked until the ten spins finish and step re-enables them.
         take.GetComponentInChildren<Button>().interactable = false;
         risk.GetComponentInChildren<Button>().interactable = false;
-        i = 0;
-		t = 0.1f;
+        spins = 0;
+		spinTime = 0.1f;
 		chances = c;
 		chance.GetComponentInChildren<Text>().text = "You have "+chances.ToString()+" more times to take the risk!";
         step();
@@ -97,8 +97,8 @@ public class RiskGame : MonoBehaviour {
 		risk.GetComponentInChildren<Button>().interactable = false;
 		// The retry is paid for before the spin, so the text shows the retries still left.
 		chances--;
-		i=0;
-		t = 0.1f;
+		spins=0;
+		spinTime = 0.1f;
 		chance.GetComponentInChildren<Text>().text = "You have "+chances.ToString()+" more times to take the risk!";
 		step ();
 	}
@@ -151,21 +151,21 @@ public class RiskGame : MonoBehaviour {
 	public void step() {
 		// Each round is ten spins, and the value drawn on the last spin is the prize that Take
 		// pays.
-		if (i<10) {
+		if (spins<10) {
 			// 70% chance rand money from offer
 			if (UnityEngine.Random.Range (0, 10) >= 3) {
 				win = offer [UnityEngine.Random.Range (0, offer.Length)];
-                iTween.ValueTo(gameObject, iTween.Hash("from", cur, "to", win, "time", t, "onupdate", "changeV", "onupdatetarget", gameObject, "oncomplete", "step", "easetype", iTween.EaseType.easeOutQuad));
+                iTween.ValueTo(gameObject, iTween.Hash("from", cur, "to", win, "time", spinTime, "onupdate", "changeV", "onupdatetarget", gameObject, "oncomplete", "step", "easetype", iTween.EaseType.easeOutQuad));
             }
 			// 30% 0 money
 			else {
 				win = 0;
-                iTween.ValueTo(gameObject, iTween.Hash("from", cur, "to", 0f, "time", t, "onupdate", "changeV", "onupdatetarget", gameObject, "oncomplete", "step", "easetype", iTween.EaseType.easeOutQuad));
+                iTween.ValueTo(gameObject, iTween.Hash("from", cur, "to", 0f, "time", spinTime, "onupdate", "changeV", "onupdatetarget", gameObject, "oncomplete", "step", "easetype", iTween.EaseType.easeOutQuad));
             }
-			i++;
+			spins++;
 			// Each spin is slower than the last: the durations run 0.1, 0.125 and so on up to
 			// 0.325 seconds.
-			t=t+0.025f;
+			spinTime=spinTime+0.025f;
 		} else {
             take.GetComponentInChildren<Button>().interactable = true;
             // Retry is offered only while chances remain.
