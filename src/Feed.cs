@@ -5,7 +5,7 @@ public class Feed : MonoBehaviour {
 
 	public GameObject text, parent;
 
-	private void LogCallback(FBResult response)
+	private void PostCallback(FBResult response)
 	{
 		if (response.Error != null) {
 			return; 
@@ -13,14 +13,14 @@ public class Feed : MonoBehaviour {
 		parent.SetActive (false);
 	}
 
-	private void LogCallback3(FBResult response)
+	private void ScoreCallback(FBResult response)
 	{
 		if (response.Error != null) {
 			return; 
 		}
 	}
 
-	private void LogCallback2(FBResult response)
+	private void ShareCallback(FBResult response)
 	{
 		if (response.Error != null || response.Text == "{\"cancelled\":true}") {
 			return; 
@@ -37,7 +37,7 @@ public class Feed : MonoBehaviour {
 			"name", "animation",
 			"easetype", iTween.EaseType.easeOutQuad));
 
-		FB.API(FB.UserId+"/scores?score="+(oV+10000).ToString(), HttpMethod.POST, LogCallback3);
+		FB.API(FB.UserId+"/scores?score="+(oV+10000).ToString(), HttpMethod.POST, ScoreCallback);
 		GameObject.FindGameObjectWithTag("MusicManager").GetComponentInChildren<MusicManager>().moneyBack();
 	}
 
@@ -65,7 +65,7 @@ public class Feed : MonoBehaviour {
 			"https://images.example/megawin.png"
 			, string.Empty,string.Empty,
 			string.Empty, string.Empty,
-			null, LogCallback);
+			null, PostCallback);
 	}
 
 	public void Share () 
@@ -79,7 +79,7 @@ public class Feed : MonoBehaviour {
 			"https://images.example/logoat512.jpg"
 			, string.Empty,string.Empty,
 			string.Empty, string.Empty,
-			null, LogCallback2);
+			null, ShareCallback);
 	}
 
 	public void ShowVideoAd () 

@@ -11,7 +11,7 @@ public class Gift : MonoBehaviour {
     public GameObject btn_text;
     private string FBID;
     private Vector3 origin;
-    private string Name;
+    private string tweenName;
 
     // Use this for initialization
     void Start()
@@ -25,15 +25,15 @@ public class Gift : MonoBehaviour {
         if (id.GetComponentInChildren<Text>().text != FBID)
         {
             // A random tween name lets OnMouseExit stop only this row's move and no other tween.
-            Name = Random.value.ToString();
-            iTween.MoveBy(BUTTON, iTween.Hash("time", 0.4f, "name", Name, "amount", new Vector3(0, 0.52f, 0)));
+            tweenName = Random.value.ToString();
+            iTween.MoveBy(BUTTON, iTween.Hash("time", 0.4f, "name", tweenName, "amount", new Vector3(0, 0.52f, 0)));
         }
     }
     void OnMouseExit()
     {
         if (id.GetComponentInChildren<Text>().text != FBID)
         {
-            iTween.StopByName(Name);
+            iTween.StopByName(tweenName);
             // MoveBy is relative, so the button is put back at its saved position; otherwise
             // repeated hovers would push it higher each time.
             BUTTON.transform.localPosition = origin;

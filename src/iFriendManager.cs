@@ -19,7 +19,7 @@ public class iFriendManager : MonoBehaviour {
 	public void init(string type){
 		if (id.Count == 0) {
 			if (type == "1")
-				FB.API("me/invitable_friends", HttpMethod.GET, invatableCallBack);
+				FB.API("me/invitable_friends", HttpMethod.GET, invitableCallBack);
 			else
 				FB.API("me/friends", HttpMethod.GET, requestCallBack);
 		}
@@ -70,7 +70,7 @@ public class iFriendManager : MonoBehaviour {
 			button.GetComponentInChildren<Button>().interactable = false;
 	}
 	
-	private void invatableCallBack(FBResult result) {
+	private void invitableCallBack(FBResult result) {
 		if (result.Error != null)
 			return;
 		var dict = Json.Deserialize(result.Text) as Dictionary<string,object>;
